@@ -98,11 +98,11 @@ namespace Retro1
                     if (this.Data[counter].CountDown > 0)
                     {
                         this.Data[counter].CountDown--;
-                    }
-                    if (this.Data[counter].CountDown == 0)
-                    {
-                        this.Data[counter].IsActive = false;
-                        continue;
+                        if (this.Data[counter].CountDown == 0)
+                        {
+                            this.Data[counter].IsActive = false;
+                            continue;
+                        }
                     }
                     TotalActive++;
                     // Update velocity and coords
@@ -336,7 +336,7 @@ namespace Retro1
                                 BaseTexture = 3;
                                 // The alpha falls as CountDown falls. The % 255 makes it wrap:
                                 // CountDown 32 gives 256 % 255 = 1, which is nearly invisible.
-                                TheColor = new Color(255, 255, 255, (byte)((this.Data[counterLocal].CountDown * 8) % 255));
+                                TheColor = new Color((byte)255, (byte)255, (byte)255, (byte)((this.Data[counterLocal].CountDown * 8) % 255));
                             }
                             if (BaseImage == 1)
                             {
@@ -345,7 +345,7 @@ namespace Retro1
                                 BaseWidth = 100 + (this.Data[counterLocal].CountUp * 4);
                                 BaseHeight = BaseWidth;
                                 BaseTexture = 3;
-                                TheColor = new Color(255, 255, 255, (byte)((this.Data[counterLocal].CountDown * 8) % 255));
+                                TheColor = new Color((byte)255, (byte)255, (byte)255, (byte)((this.Data[counterLocal].CountDown * 8) % 255));
                             }
                         }
                         // Type 1 images 1 to 4 turn red from their tenth update on.

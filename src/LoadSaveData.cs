@@ -51,7 +51,7 @@ namespace Retro1
             {
                 String fullfilename ;
                 // This is where you place the level source after completing it.
-                fullfilename = ( "Content\\LevelData\\" + LevelName + ".txt" );
+                fullfilename = Path.Combine("Content", "LevelData", LevelName + ".txt");
 
                 // The path is relative to the working directory, so the game must start from the
                 // folder that holds Content.
@@ -121,7 +121,7 @@ namespace Retro1
             {
                 String fullfilename;
                 // This is where you place the level source after completing it.
-                fullfilename = ("Content\\LevelData\\" + LevelName + ".txt");
+                fullfilename = Path.Combine("Content", "LevelData", LevelName + ".txt");
 
                 using (StreamWriter sr = new StreamWriter(fullfilename))
                 {
