@@ -108,10 +108,44 @@ namespace Retro1
 
         public void Load_HighScore()
         {
+            // A name line then a score line for each entry; a missing or unreadable file leaves
+            // the table as it was
+            try
+            {
+                String[] Names = new String[MAX_HIGHSCORE_LIST];
+                int[] Scores = new int[MAX_HIGHSCORE_LIST];
+                using (StreamReader sr = new StreamReader("highscores.txt"))
+                {
+                    for (int counter = 0; counter < MAX_HIGHSCORE_LIST; counter++)
+                    {
+                        Names[counter] = sr.ReadLine();
+                        Scores[counter] = int.Parse(sr.ReadLine());
+                    }
+                }
+                Names.CopyTo(HighScore_Names, 0);
+                Scores.CopyTo(HighScore_Scores, 0);
+            }
+            catch (Exception e)
+            {
+            }
         } // End of Load_HighScore
 
         public void Save_HighScore()
         {
+            try
+            {
+                using (StreamWriter sr = new StreamWriter("highscores.txt"))
+                {
+                    for (int counter = 0; counter < MAX_HIGHSCORE_LIST; counter++)
+                    {
+                        sr.WriteLine(HighScore_Names[counter]);
+                        sr.WriteLine(HighScore_Scores[counter]);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+            }
         } // End of Save_HighScore
 
         // Functions to read and write Level data

@@ -3,6 +3,8 @@ using Microsoft.Xna.Framework;
 using Retro1;
 using Xunit;
 
+// In the game's collection, as both write files in the working folder
+[Collection("Game")]
 public class EngineTests
 {
     [Fact]
@@ -49,6 +51,30 @@ public class EngineTests
         LoadSaveData loaded = new LoadSaveData();
         Assert.True(loaded.Load_Level("level-unittest"));
         Assert.Equal(data.Level_Data[0..6], loaded.Level_Data[0..6]);
+    }
+
+    [Fact]
+    public void HighScoresSaveAndLoad()
+    {
+        File.Delete("highscores.txt");
+        LoadSaveData data = new LoadSaveData();
+        data.Clear_HighScoreTable();
+        data.Load_HighScore();
+        Assert.Equal(". . . . .", data.HighScore_Names[0]);
+        data.HighScore_Names[0] = "ACE";
+        data.HighScore_Scores[0] = 12300;
+        data.HighScore_Scores[14] = 5;
+        data.Save_HighScore();
+        LoadSaveData loaded = new LoadSaveData();
+        loaded.Clear_HighScoreTable();
+        loaded.Load_HighScore();
+        Assert.Equal(data.HighScore_Names, loaded.HighScore_Names);
+        Assert.Equal(data.HighScore_Scores, loaded.HighScore_Scores);
+        File.WriteAllText("highscores.txt", "ACE\nnot a score\n");
+        data.Clear_HighScoreTable();
+        data.Load_HighScore();
+        Assert.Equal(0, data.HighScore_Scores[0]);
+        File.Delete("highscores.txt");
     }
 
     [Fact]
