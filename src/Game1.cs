@@ -40,6 +40,27 @@ namespace Retro1
         Boolean Pad1_Used = false;
         // Frames a held up or down waits before the menu moves again
         const int MENU_MOVE_DELAY = 10;
+
+        // Sprite types beside those that MySprites.Draw knows (1 shots, 2 backdrop, 3 smoke and
+        // explosions, 4 nuke effects)
+        public const int TYPE_SHOT = 1;
+        public const int TYPE_SHIP = 5;
+        public const int TYPE_PICKUP = 6;
+        const float SHIP_INERTIA = 0.5f;
+        const float PLAYER_SPEED = 6f;
+        // Distance at which two sprites touch
+        const float REACH = 40f;
+        const int FIRE_DELAY = 10;
+        const float CHARGE_STEP = 1f / 90f;
+        const int INVINCIBLE_TIME = 120;
+        const int SPEEDBONUS_TIME = 600;
+        // Each frame a ship fires with a chance of Players_HowHard in this many
+        const int ENEMY_FIRE_CHANCE = 400;
+        int[] Fire_CountDown = new int[2];
+        Boolean[] Nuke_Held = new Boolean[2];
+        // The name typed for a high score, and the player typing it
+        public String Entry_Name = "";
+        int Entry_Player = 0;
         System.Random generator = new System.Random();
 
         public Game1()
@@ -174,12 +195,42 @@ namespace Retro1
                 case GameData.GAMESTATE_PAUSED:
                     if (Input_Back)
                     {
+                        this.Clear_PlaySprites();
                         this.Enter_Screen(GameData.GAMESTATE_MENU);
                     }
                     else if (Input_Start && gameData.MODE_360_FOUND_CONTROLLER)
                     {
                         gameData.GameState = GameData.GAMESTATE_PLAYING;
                     }
+                    break;
+                case GameData.GAMESTATE_STARTING:
+                    this.Update_Starting();
+                    break;
+                case GameData.GAMESTATE_PLAYING:
+                    this.Update_Playing();
+                    break;
+                case GameData.GAMESTATE_STATSRESULTS:
+                    this.Update_StatsResults();
+                    break;
+                case GameData.GAMESTATE_NEXTLEVEL:
+                    foreach (PlayerData player in gameData.PlayerIndex)
+                    {
+                        player.Level++;
+                        player.Stats_Level.Reset();
+                        player.Bonus_Added_Yet_Flag = false;
+                    }
+                    if (gameData.PlayerIndex[0].Level > GameData.MAX_Level_Total)
+                    {
+                        this.End_Game(GameData.GAMESTATE_GAMECOMPLETE);
+                    }
+                    else
+                    {
+                        this.Start_Level();
+                    }
+                    break;
+                case GameData.GAMESTATE_ENDGAME:
+                case GameData.GAMESTATE_GAMECOMPLETE:
+                    this.Update_NameEntry();
                     break;
                 case GameData.GAMESTATE_QUITTODESKTOP:
                     this.Exit();
@@ -229,12 +280,20 @@ namespace Retro1
             else if (gameData.InputDelayCountDown == 0 && (gameData.InputButtons[0].X > 0 || Input_Start))
             {
                 sounds.Play(Sounds.FX_UI_MENU_POS);
-                int[] screens = { 0, GameData.GAMESTATE_MENU, GameData.GAMESTATE_MENU, GameData.GAMESTATE_MENU_HOWHARD, GameData.GAMESTATE_POWERUPS, GameData.GAMESTATE_HIGHSCORES, GameData.GAMESTATE_CREDITS, GameData.GAMESTATE_MENU, GameData.GAMESTATE_QUITTODESKTOP };
+                int[] screens = { 0, 0, 0, GameData.GAMESTATE_MENU_HOWHARD, GameData.GAMESTATE_POWERUPS, GameData.GAMESTATE_HIGHSCORES, GameData.GAMESTATE_CREDITS, GameData.GAMESTATE_MENU, GameData.GAMESTATE_QUITTODESKTOP };
                 if (gameData.Menu_Option == 7)
                 {
                     gameData.Menu_MusicOn = !gameData.Menu_MusicOn;
                 }
-                this.Enter_Screen(screens[gameData.Menu_Option]);
+                if (gameData.Menu_Option <= 2)
+                {
+                    gameData.Players_NumberOf = gameData.Menu_Option;
+                    this.New_Game();
+                }
+                else
+                {
+                    this.Enter_Screen(screens[gameData.Menu_Option]);
+                }
             }
         } // End of Update_Menu
 
@@ -260,6 +319,395 @@ namespace Retro1
             gameData.PlayerIndex[1].Players_HowHard = howHard;
         } // End of Update_HowHard
 
+        // A new game from the menu: new players, keeping the chosen HowHard
+        void New_Game()
+        {
+            int howHard = gameData.PlayerIndex[0].Players_HowHard;
+            for (int p = 0; p < 2; p++)
+            {
+                gameData.PlayerIndex[p] = new PlayerData();
+                gameData.PlayerIndex[p].Players_HowHard = howHard;
+                gameData.PlayerIndex[p].Lives = gameData.PlayerIndex[p].Players_Starting_Lives;
+            }
+            this.Start_Level();
+        } // End of New_Game
+
+        // Loads the players' level and shows GET READY
+        void Start_Level()
+        {
+            this.Clear_PlaySprites();
+            loadSaveData.Clear_LevelData();
+            loadSaveData.Load_Level("level" + gameData.PlayerIndex[0].Level);
+            gameData.FrameCounter = 0;
+            gameData.Level_NextEventAt = 0;
+            gameData.Level_NextLineToCheck = 0;
+            this.Enter_Screen(GameData.GAMESTATE_STARTING);
+        } // End of Start_Level
+
+        // Frees every sprite but the backdrop
+        void Clear_PlaySprites()
+        {
+            SpriteFactory_Players.Reset();
+            foreach (A_Sprite sprite in SpriteFactory_Enemies.Data.Where(sprite => sprite.Type != 2))
+            {
+                sprite.IsActive = false;
+            }
+        } // End of Clear_PlaySprites
+
+        void Update_Starting()
+        {
+            // In a two-player game player 2 joins with fire
+            if (gameData.Players_NumberOf == 2 && gameData.MODE_360_WAITING_CONTROLLER2)
+            {
+                gameData.MODE_360_WAITING_CONTROLLER2 = (gameData.InputButtons[1].X == 0);
+            }
+            else if (gameData.InputDelayCountDown == 0)
+            {
+                for (int p = 0; p < gameData.Players_NumberOf; p++)
+                {
+                    if (gameData.PlayerIndex[p].Lives > 0)
+                    {
+                        SpriteFactory_Players.Data[p].Init(true, TYPE_SHIP, 96 + p, new Vector2(150f, 250f + p * 200f), new Vector2(0f, 0f), new Vector2(0f, 0f), 1f, 0, 0);
+                    }
+                }
+                gameData.GameState = GameData.GAMESTATE_PLAYING;
+            }
+        } // End of Update_Starting
+
+        void Update_Playing()
+        {
+            if (Input_Start || !gameData.MODE_360_FOUND_CONTROLLER)
+            {
+                gameData.GameState = GameData.GAMESTATE_PAUSED;
+                return;
+            }
+            gameData.FrameCounter++;
+            this.Update_LevelScript();
+            for (int p = 0; p < gameData.Players_NumberOf; p++)
+            {
+                if (SpriteFactory_Players.Data[p].IsActive)
+                {
+                    this.Update_Player(p);
+                }
+            }
+            this.Update_Enemies();
+
+            if (Enumerable.Range(0, gameData.Players_NumberOf).All(p => gameData.PlayerIndex[p].Lives <= 0))
+            {
+                sounds.Play(Sounds.FX_MISC5_GAMEOVER);
+                this.End_Game(GameData.GAMESTATE_ENDGAME);
+            }
+            else if (gameData.Level_NextEventAt == -1 && !SpriteFactory_Enemies.Data.Any(sprite => sprite.IsActive && sprite.Type == TYPE_SHIP))
+            {
+                sounds.Play(Sounds.FX_MISC4_ENDOFLEVEL);
+                gameData.StatsResult_Counter = 0;
+                gameData.GameState = GameData.GAMESTATE_STATSRESULTS;
+            }
+        } // End of Update_Playing
+
+        // Reads the level script up to this frame: [N] waits N frames, [END] ends the script and a
+        // line Image,X,Y,AccelerationX,AccelerationY adds a ship
+        void Update_LevelScript()
+        {
+            while (gameData.Level_NextEventAt != -1 && gameData.FrameCounter >= gameData.Level_NextEventAt)
+            {
+                String line = loadSaveData.Level_Data[gameData.Level_NextLineToCheck++].Trim();
+                if (line == "[END]")
+                {
+                    gameData.Level_NextEventAt = -1;
+                }
+                else if (line.StartsWith("["))
+                {
+                    gameData.Level_NextEventAt = gameData.FrameCounter + int.Parse(line.Trim('[', ']'));
+                }
+                else if (line != "")
+                {
+                    float[] values = line.Split(',').Select(value => float.Parse(value)).ToArray();
+                    SpriteFactory_Enemies.Add_Above_Place2(TYPE_SHIP, (int)values[0], new Vector2(values[1], values[2]), new Vector2(values[3], values[4]), new Vector2(0f, 0f), SHIP_INERTIA, 0, 0);
+                }
+            }
+        } // End of Update_LevelScript
+
+        // Moves a player's ship, fires, charges the light and sets off nukes
+        void Update_Player(int p)
+        {
+            PlayerData player = gameData.PlayerIndex[p];
+            A_Sprite ship = SpriteFactory_Players.Data[p];
+            ship.Coords = Vector2.Clamp(ship.Coords + gameData.InputLRUD[p] * PLAYER_SPEED * player.Players_SpeedBonus, new Vector2(32f, 32f), new Vector2(GameData.Screen_Width - 32f, GameData.Screen_Height - 32f));
+            if (player.Players_SpeedBonus_CountDown > 0 && --player.Players_SpeedBonus_CountDown == 0)
+            {
+                player.Players_SpeedBonus = 1f;
+            }
+            if (player.InvincibleCountDown > 0)
+            {
+                player.InvincibleCountDown--;
+            }
+            if (Fire_CountDown[p] > 0)
+            {
+                Fire_CountDown[p]--;
+            }
+
+            Boolean fire = gameData.InputButtons[p].X > 0;
+            if (fire && Fire_CountDown[p] == 0)
+            {
+                // Weapon 0 fires one shot, 1 two and 2 three power shots
+                Fire_CountDown[p] = (int)(FIRE_DELAY / player.Players_WeaponSpeedBonus);
+                int image = (player.PlayersWeaponType == 2) ? (p == 0 ? GameData.GFX_Player_Bullet_Power : GameData.GFX_Player_Bullet_Power2) : (p == 0 ? GameData.GFX_Player_Bullet : GameData.GFX_Player_Bullet2);
+                for (int shot = 0; shot <= player.PlayersWeaponType; shot++)
+                {
+                    float spread = shot - player.PlayersWeaponType / 2f;
+                    this.Add_PlayerShot(player, image, ship.Coords + new Vector2(30f, spread * 16f), new Vector2(16f, spread * 2f));
+                }
+                sounds.Play(Sounds.FX_WEAP_WEAPON1 + player.PlayersWeaponType);
+            }
+            // Holding fire charges the light; letting go when full fires it
+            if (fire)
+            {
+                if (player.Players_Charge_Weapon == 0f)
+                {
+                    sounds.Play(Sounds.FX_WEAP5_CHARGING);
+                }
+                if (player.Players_Charge_Weapon < 1f && player.Players_Charge_Weapon + CHARGE_STEP >= 1f)
+                {
+                    sounds.Play(Sounds.FX_WEAP4_FULLPOWER);
+                }
+                player.Players_Charge_Weapon = Math.Min(1f, player.Players_Charge_Weapon + CHARGE_STEP);
+            }
+            else
+            {
+                if (player.Players_Charge_Weapon >= 1f)
+                {
+                    this.Add_PlayerShot(player, 100 + p, ship.Coords, new Vector2(10f, 0f));
+                }
+                player.Players_Charge_Weapon = 0f;
+            }
+
+            if (gameData.InputButtons[p].Y > 0 && !Nuke_Held[p] && player.Players_Nukes > 0)
+            {
+                player.Players_Nukes--;
+                player.Stats_Level.Nukes_Used++;
+                player.Stats_Total.Nukes_Used++;
+                foreach (A_Sprite enemy in SpriteFactory_Enemies.Data)
+                {
+                    if (enemy.IsActive && this.Is_Enemy(enemy) && new Rectangle(0, 0, GameData.Screen_Width, GameData.Screen_Height).Contains(enemy.Coords))
+                    {
+                        enemy.IsActive = false;
+                        if (enemy.Type == TYPE_SHIP)
+                        {
+                            this.Destroy_Ship(player, enemy);
+                        }
+                    }
+                }
+                SpriteFactory_Enemies.Add_Above_Place2(4, 0, ship.Coords, new Vector2(0f, 0f), new Vector2(0f, 0f), 1f, 0, 31);
+                SpriteFactory_Enemies.Add_Above_Place2(4, 1, ship.Coords, new Vector2(0f, 0f), new Vector2(0f, 0f), 1f, 0, 31);
+                // Images 1 to 4 fly out left, up, right and down
+                for (int image = 1; image <= 4; image++)
+                {
+                    SpriteFactory_Enemies.Add_Above_Place2(TYPE_SHOT, image, ship.Coords, new Vector2(0f, 0f), (image % 2 == 1) ? new Vector2((image - 2) * 8f, 0f) : new Vector2(0f, (image - 3) * 8f), 1f, 0, 31);
+                }
+                sounds.Play(Sounds.FX_MISC_EXPLODE3);
+            }
+            Nuke_Held[p] = gameData.InputButtons[p].Y > 0;
+        } // End of Update_Player
+
+        void Add_PlayerShot(PlayerData player, int image, Vector2 coords, Vector2 velocity)
+        {
+            SpriteFactory_Players.Add_Above_Place2(TYPE_SHOT, image, coords, new Vector2(0f, 0f), velocity, 1f, 0, 0);
+            player.Stats_Level.ShotsFired++;
+            player.Stats_Total.ShotsFired++;
+        } // End of Add_PlayerShot
+
+        // Enemy ships and enemy shots
+        Boolean Is_Enemy(A_Sprite sprite)
+        {
+            return sprite.Type == TYPE_SHIP || (sprite.Type == TYPE_SHOT && sprite.Image == GameData.GFX_Enemy_Bullet);
+        } // End of Is_Enemy
+
+        void Destroy_Ship(PlayerData player, A_Sprite ship)
+        {
+            ship.IsActive = false;
+            SpriteFactory_Enemies.Add_Above_Place2(3, 32, ship.Coords, new Vector2(0f, 0f), new Vector2(0f, 0f), 1f, 0, 30);
+            SpriteFactory_Enemies.Add_Above_Place2(3, 0, ship.Coords, new Vector2(0f, 0f), new Vector2(-1f, 0f), 1f, 0, 32);
+            sounds.Play(Sounds.FX_MISC_EXPLODE1);
+            player.Score += 100;
+            if (generator.Next(100) < player.Players_Percent_Items)
+            {
+                SpriteFactory_Enemies.Add_Above_Place2(TYPE_PICKUP, generator.Next(1, 6), ship.Coords, new Vector2(0f, 0f), new Vector2(-2f, 0f), 1f, 0, 0);
+            }
+        } // End of Destroy_Ship
+
+        // Enemy fire, player shots hitting ships, and ships, enemy shots and pickups reaching players
+        void Update_Enemies()
+        {
+            foreach (A_Sprite enemy in SpriteFactory_Enemies.Data)
+            {
+                if (enemy.IsActive && enemy.Type == TYPE_SHIP)
+                {
+                    if (generator.Next(ENEMY_FIRE_CHANCE) < gameData.PlayerIndex[0].Players_HowHard)
+                    {
+                        SpriteFactory_Enemies.Add_Above_Place2(TYPE_SHOT, GameData.GFX_Enemy_Bullet, enemy.Coords, new Vector2(0f, 0f), new Vector2(-8f, 0f), 1f, 0, 0);
+                    }
+                    foreach (A_Sprite shot in SpriteFactory_Players.Data.Skip(2))
+                    {
+                        if (enemy.IsActive && shot.IsActive && shot.Type == TYPE_SHOT && Vector2.Distance(shot.Coords, enemy.Coords) < REACH)
+                        {
+                            PlayerData player = gameData.PlayerIndex[(shot.Image == GameData.GFX_Player_Bullet2 || shot.Image == GameData.GFX_Player_Bullet_Power2 || shot.Image == 101) ? 1 : 0];
+                            // The light goes through enemies
+                            shot.IsActive = (shot.Image >= 100);
+                            this.Destroy_Ship(player, enemy);
+                            player.Stats_Level.Hits++;
+                            player.Stats_Total.Hits++;
+                        }
+                    }
+                }
+                for (int p = 0; p < gameData.Players_NumberOf; p++)
+                {
+                    if (!enemy.IsActive || !SpriteFactory_Players.Data[p].IsActive || Vector2.Distance(SpriteFactory_Players.Data[p].Coords, enemy.Coords) >= REACH)
+                    {
+                        continue;
+                    }
+                    if (enemy.Type == TYPE_PICKUP)
+                    {
+                        enemy.IsActive = false;
+                        this.Collect_Pickup(gameData.PlayerIndex[p], enemy.Image);
+                    }
+                    else if (this.Is_Enemy(enemy) && gameData.PlayerIndex[p].InvincibleCountDown == 0)
+                    {
+                        enemy.IsActive = false;
+                        this.Player_Hit(p);
+                    }
+                }
+            }
+        } // End of Update_Enemies
+
+        void Collect_Pickup(PlayerData player, int kind)
+        {
+            switch (kind)
+            {
+                case 1:
+                    player.Players_SpeedBonus = 1.5f;
+                    player.Players_SpeedBonus_CountDown = SPEEDBONUS_TIME;
+                    break;
+                case 2:
+                    player.PlayersWeaponType = Math.Min(2, player.PlayersWeaponType + 1);
+                    break;
+                case 3:
+                    player.Players_WeaponSpeedBonus = Math.Min(3f, player.Players_WeaponSpeedBonus + 0.5f);
+                    break;
+                case 4:
+                    player.Players_Nukes++;
+                    break;
+                case 5:
+                    player.Lives++;
+                    break;
+            }
+            sounds.Play(Sounds.FX_COLL_PICKUP1 + kind - 1);
+        } // End of Collect_Pickup
+
+        void Player_Hit(int p)
+        {
+            PlayerData player = gameData.PlayerIndex[p];
+            if (gameData.CheatModeOn)
+            {
+                return;
+            }
+            player.Lives--;
+            player.Stats_Level.Lives_Used++;
+            player.Stats_Total.Lives_Used++;
+            sounds.Play(Sounds.FX_MISC_EXPLODE2);
+            player.InvincibleCountDown = INVINCIBLE_TIME;
+            player.PlayersWeaponType = 0;
+            player.Players_SpeedBonus = 1f;
+            player.Players_SpeedBonus_CountDown = 0;
+            player.Players_WeaponSpeedBonus = 1f;
+            player.Players_Charge_Weapon = 0f;
+            // A player with no lives leaves the play
+            SpriteFactory_Players.Data[p].IsActive = (player.Lives > 0);
+        } // End of Player_Hit
+
+        void Update_StatsResults()
+        {
+            for (int p = 0; p < gameData.Players_NumberOf; p++)
+            {
+                PlayerData player = gameData.PlayerIndex[p];
+                foreach (StatsData stats in new StatsData[] { player.Stats_Level, player.Stats_Total })
+                {
+                    stats.Percent_Hit = (stats.ShotsFired > 0) ? stats.Hits * 100 / stats.ShotsFired : 0;
+                }
+                if (!player.Bonus_Added_Yet_Flag)
+                {
+                    player.Bonus_Accuracy = player.Stats_Level.Percent_Hit * 100;
+                    player.Bonus_Nuke_Free = (player.Stats_Level.Nukes_Used == 0) ? 5000 : 0;
+                    player.Bonus_Live_Perfect = (player.Stats_Level.Lives_Used == 0) ? 10000 : 0;
+                    player.Score += player.Bonus_Accuracy + player.Bonus_Nuke_Free + player.Bonus_Live_Perfect;
+                    player.Bonus_Added_Yet_Flag = true;
+                }
+            }
+            gameData.StatsResult_Counter++;
+            if (gameData.StatsResult_Counter > GameData.MAX_INPUT_DELAY && (gameData.InputButtons[0].X > 0 || Input_Start))
+            {
+                gameData.GameState = GameData.GAMESTATE_NEXTLEVEL;
+            }
+        } // End of Update_StatsResults
+
+        void End_Game(int set_GameState)
+        {
+            this.Clear_PlaySprites();
+            Entry_Player = 0;
+            Entry_Name = "";
+            this.Enter_Screen(set_GameState);
+        } // End of End_Game
+
+        // Each player whose score beats the table's last entry types a name, then the table is saved
+        void Update_NameEntry()
+        {
+            while (Entry_Player < gameData.Players_NumberOf && gameData.PlayerIndex[Entry_Player].Score <= loadSaveData.HighScore_Scores[LoadSaveData.MAX_HIGHSCORE_LIST - 1])
+            {
+                Entry_Player++;
+            }
+            // The score stays on screen for the input delay at least
+            if (Entry_Player >= gameData.Players_NumberOf)
+            {
+                if (gameData.InputDelayCountDown == 0)
+                {
+                    loadSaveData.Save_HighScore();
+                    this.Enter_Screen(GameData.GAMESTATE_HIGHSCORES);
+                }
+                return;
+            }
+            foreach (Keys key in Input_NewKeys)
+            {
+                if (key == Keys.Back && Entry_Name.Length > 0)
+                {
+                    Entry_Name = Entry_Name.Substring(0, Entry_Name.Length - 1);
+                }
+                else if (key == Keys.Enter && Entry_Name != "")
+                {
+                    this.Place_HighScore(Entry_Name, gameData.PlayerIndex[Entry_Player].Score);
+                    Entry_Name = "";
+                    Entry_Player++;
+                }
+                else if (((key >= Keys.A && key <= Keys.Z) || (key >= Keys.D0 && key <= Keys.D9)) && Entry_Name.Length < 12)
+                {
+                    Entry_Name += (char)key;
+                }
+            }
+        } // End of Update_NameEntry
+
+        // Puts a score into its place in the table, dropping the last entry
+        void Place_HighScore(String name, int score)
+        {
+            int place = LoadSaveData.MAX_HIGHSCORE_LIST - 1;
+            while (place > 0 && loadSaveData.HighScore_Scores[place - 1] < score)
+            {
+                loadSaveData.HighScore_Names[place] = loadSaveData.HighScore_Names[place - 1];
+                loadSaveData.HighScore_Scores[place] = loadSaveData.HighScore_Scores[place - 1];
+                place--;
+            }
+            loadSaveData.HighScore_Names[place] = name;
+            loadSaveData.HighScore_Scores[place] = score;
+        } // End of Place_HighScore
+
         protected override void Draw(GameTime gameTime)
         {
             GraphicsDevice.Clear(Color.Black);
@@ -268,10 +716,11 @@ namespace Retro1
 
             spriteBatch.Begin();
             String[] lines = this.Screen_Text();
+            float top = (gameData.GameState == GameData.GAMESTATE_PLAYING) ? 10f : 60f;
             for (int counter = 0; counter < lines.Length; counter++)
             {
                 Vector2 size = Font1.MeasureString(lines[counter]);
-                spriteBatch.DrawString(Font1, lines[counter], new Vector2((GameData.Screen_Width - size.X) / 2f, 60f + counter * 30f), Color.White);
+                spriteBatch.DrawString(Font1, lines[counter], new Vector2((GameData.Screen_Width - size.X) / 2f, top + counter * 30f), Color.White);
             }
             if (gameData.DebugMode)
             {
@@ -285,6 +734,7 @@ namespace Retro1
         public String[] Screen_Text()
         {
             String[] howHardNames = { "", "EASY", "MEDIUM", "HARD", "VERY HARD" };
+            PlayerData[] players = gameData.PlayerIndex.Take(gameData.Players_NumberOf).ToArray();
             switch (gameData.GameState)
             {
                 case GameData.GAMESTATE_MENU:
@@ -304,6 +754,16 @@ namespace Retro1
                     return new String[] { "HIGH SCORES", "" }.Concat(Enumerable.Range(0, LoadSaveData.MAX_HIGHSCORE_LIST).Select(counter => (counter + 1) + ".  " + loadSaveData.HighScore_Names[counter] + "  " + loadSaveData.HighScore_Scores[counter])).ToArray();
                 case GameData.GAMESTATE_PAUSED:
                     return new String[] { "", "", "", "", gameData.MODE_360_FOUND_CONTROLLER ? "PAUSED" : "CONNECT CONTROLLER", "", "START TO PLAY ON, BACK FOR THE MENU" };
+                case GameData.GAMESTATE_STARTING:
+                    return new String[] { "", "", "", "", "GET READY", "", "LEVEL " + players[0].Level, "", (gameData.Players_NumberOf == 2 && gameData.MODE_360_WAITING_CONTROLLER2) ? "PLAYER 2 PRESS FIRE" : "" };
+                case GameData.GAMESTATE_PLAYING:
+                    return new String[] { String.Join("        ", players.Select((player, p) => "P" + (p + 1) + " SCORE " + player.Score + "  LIVES " + player.Lives + "  NUKES " + player.Players_Nukes)) + "        LEVEL " + players[0].Level };
+                case GameData.GAMESTATE_STATSRESULTS:
+                    return new String[] { "LEVEL " + players[0].Level + " COMPLETE", "" }.Concat(players.SelectMany((player, p) => new String[] { "PLAYER " + (p + 1), "HITS " + player.Stats_Level.Hits + " OF " + player.Stats_Level.ShotsFired + " SHOTS: " + player.Stats_Level.Percent_Hit + "%   IN ALL " + player.Stats_Total.Percent_Hit + "%", "ACCURACY BONUS " + player.Bonus_Accuracy, "NO NUKE BONUS " + player.Bonus_Nuke_Free, "NO LIFE LOST BONUS " + player.Bonus_Live_Perfect, "SCORE " + player.Score, "" })).Append((gameData.StatsResult_Counter > GameData.MAX_INPUT_DELAY) ? "PRESS FIRE" : "").ToArray();
+                case GameData.GAMESTATE_ENDGAME:
+                case GameData.GAMESTATE_GAMECOMPLETE:
+                    String[] entry = (Entry_Player < gameData.Players_NumberOf) ? new String[] { "PLAYER " + (Entry_Player + 1) + ", A NEW HIGH SCORE! TYPE YOUR NAME", Entry_Name + "_", "ENTER TO ACCEPT" } : new String[0];
+                    return new String[] { "", "", (gameData.GameState == GameData.GAMESTATE_ENDGAME) ? "GAME OVER" : "GAME COMPLETE", "" }.Concat(players.Select((player, p) => "PLAYER " + (p + 1) + " SCORE " + player.Score)).Append("").Concat(entry).ToArray();
             }
             return new String[0];
         } // End of Screen_Text
