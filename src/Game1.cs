@@ -176,7 +176,17 @@ namespace Retro1
             switch (gameData.GameState)
             {
                 case GameData.GAMESTATE_INIT:
-                    gameData.GameState = GameData.GAMESTATE_MENU;
+                    if (GameData.EditorMode)
+                    {
+                        this.Start_Editor();
+                    }
+                    else
+                    {
+                        gameData.GameState = GameData.GAMESTATE_MENU;
+                    }
+                    break;
+                case GameData.GAMESTATE_EDITORMODE:
+                    this.Update_Editor();
                     break;
                 case GameData.GAMESTATE_MENU:
                     this.Update_Menu();
@@ -422,18 +432,96 @@ namespace Retro1
                 }
                 else if (line != "")
                 {
-                    float[] values = line.Split(',').Select(value => float.Parse(value)).ToArray();
-                    SpriteFactory_Enemies.Add_Above_Place2(TYPE_SHIP, (int)values[0], new Vector2(values[1], values[2]), new Vector2(values[3], values[4]), new Vector2(0f, 0f), SHIP_INERTIA, 0, 0);
+                    this.Add_Ship(line);
                 }
             }
         } // End of Update_LevelScript
+
+        // Adds the enemy ship of a level script line Image,X,Y,AccelerationX,AccelerationY
+        void Add_Ship(String line)
+        {
+            float[] values = line.Split(',').Select(value => float.Parse(value)).ToArray();
+            SpriteFactory_Enemies.Add_Above_Place2(TYPE_SHIP, (int)values[0], new Vector2(values[1], values[2]), new Vector2(values[3], values[4]), new Vector2(0f, 0f), SHIP_INERTIA, 0, 0);
+        } // End of Add_Ship
+
+        // The editor starts from a cleared level, with player 1's ship as its cursor
+        public void Start_Editor()
+        {
+            loadSaveData.Clear_LevelData();
+            gameData.FrameCounter = 0;
+            // In the editor Level_NextEventAt holds the frame the last ship was placed at
+            gameData.Level_NextEventAt = 0;
+            gameData.Level_NextLineToCheck = 0;
+            SpriteFactory_Players.Data[0].Init(true, TYPE_SHIP, 96, new Vector2(GameData.Screen_Width / 2f, GameData.Screen_Height / 2f), new Vector2(0f, 0f), new Vector2(0f, 0f), 1f, 0, 0);
+            gameData.GameState = GameData.GAMESTATE_EDITORMODE;
+        } // End of Start_Editor
+
+        void Update_Editor()
+        {
+            gameData.FrameCounter++;
+            A_Sprite cursor = SpriteFactory_Players.Data[0];
+            this.Move_Ship(cursor, gameData.InputLRUD[0] * PLAYER_SPEED);
+            foreach (Keys key in Input_NewKeys)
+            {
+                Vector2 change = new Vector2(0f, 0f);
+                switch (key)
+                {
+                    case Keys.PageUp:
+                    case Keys.PageDown:
+                        gameData.Editor_Current_Ship_Image += (key == Keys.PageUp) ? 1 : -1;
+                        gameData.Editor_LastEventText = "Ship image " + gameData.Editor_Current_Ship_Image;
+                        break;
+                    case Keys.W:
+                        change.Y = -1f;
+                        break;
+                    case Keys.S:
+                        change.Y = 1f;
+                        break;
+                    case Keys.A:
+                        change.X = -1f;
+                        break;
+                    case Keys.D:
+                        change.X = 1f;
+                        break;
+                    case Keys.Space:
+                        // [frames since the last ship], the ship line, then [END] after them
+                        String shipLine = gameData.Editor_Current_Ship_Image + "," + cursor.Coords.X + "," + cursor.Coords.Y + "," + gameData.Editor_Current_Ship_Acceleration.X + "," + gameData.Editor_Current_Ship_Acceleration.Y;
+                        loadSaveData.Level_Data[gameData.Level_NextLineToCheck++] = "[" + (gameData.FrameCounter - gameData.Level_NextEventAt) + "]";
+                        loadSaveData.Level_Data[gameData.Level_NextLineToCheck++] = shipLine;
+                        loadSaveData.Level_Data[gameData.Level_NextLineToCheck] = "[END]";
+                        gameData.Level_NextEventAt = gameData.FrameCounter;
+                        this.Add_Ship(shipLine);
+                        gameData.Editor_LastEventText = "Ship placed: " + shipLine;
+                        break;
+                    case Keys.F2:
+                        loadSaveData.Save_LevelData("level-test1");
+                        gameData.Editor_LastEventText = "Saved level-test1";
+                        break;
+                }
+                if (change != Vector2.Zero)
+                {
+                    gameData.Editor_Current_Ship_Acceleration += change * gameData.Editor_Acceleration_Change_Amount;
+                    gameData.Editor_LastEventText = "Ship acceleration " + gameData.Editor_Current_Ship_Acceleration.X + "," + gameData.Editor_Current_Ship_Acceleration.Y;
+                }
+            }
+            if (Input_Back)
+            {
+                gameData.GameState = GameData.GAMESTATE_QUITTODESKTOP;
+            }
+        } // End of Update_Editor
+
+        // Moves a ship, kept on screen
+        void Move_Ship(A_Sprite ship, Vector2 move)
+        {
+            ship.Coords = Vector2.Clamp(ship.Coords + move, new Vector2(32f, 32f), new Vector2(GameData.Screen_Width - 32f, GameData.Screen_Height - 32f));
+        } // End of Move_Ship
 
         // Moves a player's ship, fires, charges the light and sets off nukes
         void Update_Player(int p)
         {
             PlayerData player = gameData.PlayerIndex[p];
             A_Sprite ship = SpriteFactory_Players.Data[p];
-            ship.Coords = Vector2.Clamp(ship.Coords + gameData.InputLRUD[p] * PLAYER_SPEED * player.Players_SpeedBonus, new Vector2(32f, 32f), new Vector2(GameData.Screen_Width - 32f, GameData.Screen_Height - 32f));
+            this.Move_Ship(ship, gameData.InputLRUD[p] * PLAYER_SPEED * player.Players_SpeedBonus);
             if (player.Players_SpeedBonus_CountDown > 0 && --player.Players_SpeedBonus_CountDown == 0)
             {
                 player.Players_SpeedBonus = 1f;
@@ -717,10 +805,12 @@ namespace Retro1
             spriteBatch.Begin();
             String[] lines = this.Screen_Text();
             float top = (gameData.GameState == GameData.GAMESTATE_PLAYING) ? 10f : 60f;
+            // The editor's text is drawn smaller
+            float scale = (gameData.GameState == GameData.GAMESTATE_EDITORMODE) ? GameData.Editor_ScaleDown : 1f;
             for (int counter = 0; counter < lines.Length; counter++)
             {
-                Vector2 size = Font1.MeasureString(lines[counter]);
-                spriteBatch.DrawString(Font1, lines[counter], new Vector2((GameData.Screen_Width - size.X) / 2f, top + counter * 30f), Color.White);
+                Vector2 size = Font1.MeasureString(lines[counter]) * scale;
+                spriteBatch.DrawString(Font1, lines[counter], new Vector2((GameData.Screen_Width - size.X) / 2f, top + counter * 30f * scale), Color.White, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
             }
             if (gameData.DebugMode)
             {
@@ -760,6 +850,8 @@ namespace Retro1
                     return new String[] { String.Join("        ", players.Select((player, p) => "P" + (p + 1) + " SCORE " + player.Score + "  LIVES " + player.Lives + "  NUKES " + player.Players_Nukes)) + "        LEVEL " + players[0].Level };
                 case GameData.GAMESTATE_STATSRESULTS:
                     return new String[] { "LEVEL " + players[0].Level + " COMPLETE", "" }.Concat(players.SelectMany((player, p) => new String[] { "PLAYER " + (p + 1), "HITS " + player.Stats_Level.Hits + " OF " + player.Stats_Level.ShotsFired + " SHOTS: " + player.Stats_Level.Percent_Hit + "%   IN ALL " + player.Stats_Total.Percent_Hit + "%", "ACCURACY BONUS " + player.Bonus_Accuracy, "NO NUKE BONUS " + player.Bonus_Nuke_Free, "NO LIFE LOST BONUS " + player.Bonus_Live_Perfect, "SCORE " + player.Score, "" })).Append((gameData.StatsResult_Counter > GameData.MAX_INPUT_DELAY) ? "PRESS FIRE" : "").ToArray();
+                case GameData.GAMESTATE_EDITORMODE:
+                    return new String[] { "LEVEL EDITOR", "", "SHIP IMAGE " + gameData.Editor_Current_Ship_Image + "   ACCELERATION " + gameData.Editor_Current_Ship_Acceleration.X + "," + gameData.Editor_Current_Ship_Acceleration.Y + "   FRAME " + gameData.FrameCounter + "   LINE " + gameData.Level_NextLineToCheck, gameData.Editor_LastEventText, "", "ARROWS MOVE   PAGE UP/DOWN SHIP IMAGE   W S A D ACCELERATION   SPACE PLACES A SHIP   F2 SAVES   ESCAPE QUITS" };
                 case GameData.GAMESTATE_ENDGAME:
                 case GameData.GAMESTATE_GAMECOMPLETE:
                     String[] entry = (Entry_Player < gameData.Players_NumberOf) ? new String[] { "PLAYER " + (Entry_Player + 1) + ", A NEW HIGH SCORE! TYPE YOUR NAME", Entry_Name + "_", "ENTER TO ACCEPT" } : new String[0];

@@ -145,6 +145,41 @@ public class GameTests
         Assert.True(data.CheatModeOn);
         data.CheatModeOn = false;
     }
+
+    // The ships that appeared this frame, each closed by ";"
+    String Spawned()
+    {
+        return String.Concat(game.SpriteFactory_Enemies.Data.Where(sprite => sprite.IsActive && sprite.Type == Game1.TYPE_SHIP && sprite.CountUp == 1).Select(sprite => sprite.Image + " " + sprite.Coords + " " + sprite.Acceleration + ";"));
+    }
+
+    [Fact]
+    public void EditorPlacesShipsThatTheLevelPlaysBack()
+    {
+        game.Start_Editor();
+        Frame();
+        Frame();
+        Frame(() => game.Input_NewKeys = new[] { Keys.PageUp, Keys.D, Keys.Space });
+        String placed = Spawned();
+        Frame(() => data.InputLRUD[0].Y = 1);
+        Frame(() => game.Input_NewKeys = new[] { Keys.W, Keys.Space, Keys.F2 });
+        placed += Spawned();
+        Assert.Equal(new[] { "[3]", "81,640,360,-2,0", "[2]", "81,640,366,-2,-1", "[END]" }, game.loadSaveData.Level_Data[0..5]);
+
+        // The saved level played as a game plays it
+        game.loadSaveData.Clear_LevelData();
+        Assert.True(game.loadSaveData.Load_Level("level-test1"));
+        game.SpriteFactory_Players.Reset();
+        data.PlayerIndex[0].Lives = 1;
+        data.GameState = GameData.GAMESTATE_PLAYING;
+        data.FrameCounter = data.Level_NextEventAt = data.Level_NextLineToCheck = 0;
+        String played = "";
+        while (data.Level_NextEventAt != -1)
+        {
+            Frame();
+            played += Spawned();
+        }
+        Assert.Equal(placed, played);
+    }
 }
 
 [Collection("Game")]
