@@ -718,12 +718,12 @@ namespace Retro1
             for (int p = 0; p < gameData.Players_NumberOf; p++)
             {
                 PlayerData player = gameData.PlayerIndex[p];
-                foreach (StatsData stats in new StatsData[] { player.Stats_Level, player.Stats_Total })
-                {
-                    stats.Percent_Hit = (stats.ShotsFired > 0) ? stats.Hits * 100 / stats.ShotsFired : 0;
-                }
                 if (!player.Bonus_Added_Yet_Flag)
                 {
+                    foreach (StatsData stats in new StatsData[] { player.Stats_Level, player.Stats_Total })
+                    {
+                        stats.Percent_Hit = (stats.ShotsFired > 0) ? stats.Hits * 100 / stats.ShotsFired : 0;
+                    }
                     player.Bonus_Accuracy = player.Stats_Level.Percent_Hit * 100;
                     player.Bonus_Nuke_Free = (player.Stats_Level.Nukes_Used == 0) ? 5000 : 0;
                     player.Bonus_Live_Perfect = (player.Stats_Level.Lives_Used == 0) ? 10000 : 0;
