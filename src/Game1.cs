@@ -494,8 +494,7 @@ namespace Retro1
                         gameData.Editor_LastEventText = "Ship placed: " + shipLine;
                         break;
                     case Keys.F2:
-                        loadSaveData.Save_LevelData("level-test1");
-                        gameData.Editor_LastEventText = "Saved level-test1";
+                        gameData.Editor_LastEventText = loadSaveData.Save_LevelData("level-test1") ? "Saved level-test1" : "Could not save level-test1";
                         break;
                 }
                 if (change != Vector2.Zero)

@@ -378,8 +378,9 @@ namespace Retro1
                     //       the rotation so long the images are 64x64
                     // NOTE: 64x64 gives much better results. Does not string into TINY weapons shots 50x50
                     // Origin is set to center spot in any case
-                    BaseOrigin = new Vector2(BaseWidth / 2, BaseHeight / 2);
-                    // Coords mark the sprite center, because the origin is half the drawn size.
+                    BaseOrigin = new Vector2(SourceRect.Width / 2f, SourceRect.Height / 2f);
+                    // Coords mark the sprite center, because the origin is half the source size,
+                    // which the draw scales to the drawn size.
                     DestinationRect = new Rectangle((int)(this.Data[counterLocal].Coords.X), (int)(this.Data[counterLocal].Coords.Y), BaseWidth, BaseHeight);
 
                     // Flip horizontal

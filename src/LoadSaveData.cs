@@ -149,7 +149,7 @@ namespace Retro1
         } // End of Save_HighScore
 
         // Functions to read and write Level data
-        public void Save_LevelData( String LevelName)
+        public Boolean Save_LevelData( String LevelName)
         {
             try
             {
@@ -175,10 +175,10 @@ namespace Retro1
             }
             catch (Exception e)
             {
-                // On failure the error message replaces the first script line instead of being
-                // thrown.
-                Level_Data[0] = (e.Message);
+                // Any failure, such as a missing folder, returns false and leaves the script as it was.
+                return false; // error
             }
+            return true; // saved level ok
         } // End of Save_LevelData
 
     }

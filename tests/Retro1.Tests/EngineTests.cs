@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Retro1;
 using Xunit;
 
@@ -7,6 +9,13 @@ using Xunit;
 [Collection("Game")]
 public class EngineTests
 {
+    GameFixture fixture;
+
+    public EngineTests(GameFixture fixture)
+    {
+        this.fixture = fixture;
+    }
+
     [Fact]
     public void SpritesMoveTimeOutAndCull()
     {
@@ -25,6 +34,27 @@ public class EngineTests
         Assert.False(sprites.Data[1].IsActive);
         Assert.True(sprites.Data[0].IsActive);
         Assert.Equal(1, sprites.TotalActive);
+    }
+
+    [Fact]
+    public void SpritesDrawCentredOnTheirCoords()
+    {
+        GraphicsDevice device = fixture.Game.GraphicsDevice;
+        using Texture2D white = new Texture2D(device, 1024, 1024);
+        white.SetData(Enumerable.Repeat(Color.White, 1024 * 1024).ToArray());
+        using RenderTarget2D target = new RenderTarget2D(device, 400, 200);
+        MySprites sprites = new MySprites(GameData.MAX_SPRITES);
+        // The light: a 126x126 source cell drawn 170 wide
+        sprites.Add(0, 100, new Vector2(250f, 100f), new Vector2(0f, 0f), new Vector2(0f, 0f), 1f, 0, 0);
+        device.SetRenderTarget(target);
+        device.Clear(Color.Black);
+        sprites.Draw(new SpriteBatch(device), Enumerable.Repeat(white, 10).ToArray());
+        device.SetRenderTarget(null);
+        Color[] pixels = new Color[400 * 200];
+        target.GetData(pixels);
+        int[] lit = Enumerable.Range(0, 400).Where(x => pixels[100 * 400 + x].R > 0).ToArray();
+        Assert.Equal(170, lit.Length);
+        Assert.Equal(250f, (lit.First() + lit.Last() + 1) / 2f, 0);
     }
 
     [Fact]
