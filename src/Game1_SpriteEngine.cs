@@ -261,7 +261,7 @@ namespace Retro1
                         {
                             TheColor = new Color(255, 170, 175, 255);
 
-                            // Use a championed special image for the light
+                            // Use a special image for the light
                             BaseTexture = 7;
                             // BaseImage is set to 11 here, so the test for 101 below cannot also
                             // match this sprite.
@@ -281,7 +281,7 @@ namespace Retro1
                         {
                             TheColor = new Color(255, 100, 105, 255);
 
-                            // Use a championed special image for the light
+                            // Use a special image for the light
                             BaseTexture = 7;
                             BaseImage = 11;
 
@@ -384,14 +384,13 @@ namespace Retro1
                     DestinationRect = new Rectangle((int)(this.Data[counterLocal].Coords.X), (int)(this.Data[counterLocal].Coords.Y), BaseWidth, BaseHeight);
 
                     // Flip horizontal
-                    SpriteEffects VerticalFlip;
-                    VerticalFlip = SpriteEffects.None;
-                    VerticalFlip = SpriteEffects.None;
+                    SpriteEffects HorizontalFlip;
+                    HorizontalFlip = SpriteEffects.None;
                     // Sprites moving or accelerating to the right are mirrored. Player slots 0 and
                     // 1 are never flipped.
                     if ((counterLocal >= 2) & (this.Data[counterLocal].Acceleration.X > 0 | this.Data[counterLocal].Velocity.X > 0))
                     {
-                        VerticalFlip = SpriteEffects.FlipHorizontally;
+                        HorizontalFlip = SpriteEffects.FlipHorizontally;
                     }
                     // Only textures 2, 3 and 7 are used directly, all others fall back to texture 0
                     if ((BaseTexture != 2) & (BaseTexture != 3) & (BaseTexture != 7))
@@ -405,7 +404,7 @@ namespace Retro1
 
                     // Draw this object
                     // NOTE: Ammended game flips for example kill you sign to flip horizontall
-                    spriteBatch.Draw(Textures[BaseTexture], DestinationRect, SourceRect, TheColor, BaseRotation, BaseOrigin, VerticalFlip, 0f);
+                    spriteBatch.Draw(Textures[BaseTexture], DestinationRect, SourceRect, TheColor, BaseRotation, BaseOrigin, HorizontalFlip, 0f);
                 } // End of individual sprite is active
 
             } // End of for loop
