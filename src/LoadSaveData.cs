@@ -17,7 +17,7 @@ namespace Retro1
     /// </summary>
     class LoadSaveData
     {
-        // Max levels lines read form the disk
+        // Max level lines read from the disk
         public const int MAX_LEVEL_LIST = 20000;
         public const int MAX_HIGHSCORE_LIST = 15;
         public String[] HighScore_Names = new String[MAX_HIGHSCORE_LIST];
@@ -85,8 +85,6 @@ namespace Retro1
             }
             catch (Exception e)
             {
-                String fullerrorline;
-                fullerrorline = (e.Message);
                 // Any failure, such as a missing file, returns false and keeps whatever lines were
                 // read before it.
                 return false; // error
@@ -134,12 +132,12 @@ namespace Retro1
         {
             try
             {
-                using (StreamWriter sr = new StreamWriter("highscores.txt"))
+                using (StreamWriter sw = new StreamWriter("highscores.txt"))
                 {
                     for (int counter = 0; counter < MAX_HIGHSCORE_LIST; counter++)
                     {
-                        sr.WriteLine(HighScore_Names[counter]);
-                        sr.WriteLine(HighScore_Scores[counter]);
+                        sw.WriteLine(HighScore_Names[counter]);
+                        sw.WriteLine(HighScore_Scores[counter]);
                     }
                 }
             }
@@ -157,7 +155,7 @@ namespace Retro1
                 // This is where you place the level source after completing it.
                 fullfilename = Path.Combine("Content", "LevelData", LevelName + ".txt");
 
-                using (StreamWriter sr = new StreamWriter(fullfilename))
+                using (StreamWriter sw = new StreamWriter(fullfilename))
                 {
                     int count;
                     count = 0;
@@ -166,10 +164,10 @@ namespace Retro1
                     while (count < MAX_LEVEL_LIST)
                     {
                         // save line to disk
-                        sr.WriteLine(Level_Data[count]);
+                        sw.WriteLine(Level_Data[count]);
                         count++;
                     }
-                    sr.Close();
+                    sw.Close();
                 }
 
             }
