@@ -65,7 +65,7 @@ namespace Retro1
         public const int Screen_Height = 720;
         public Boolean FullScreen = true;
 
-        // bDebugMode shows some additional debug messages on screen
+        // DebugMode shows some additional debug messages on screen
         public Boolean DebugMode = false;
         // Set EditorMode to TRUE to enter the editor
         public const Boolean EditorMode = false;
@@ -132,6 +132,6 @@ namespace Retro1
             // Only the array is created here; both entries stay null until a PlayerData is set
             // into each slot.
             PlayerIndex = new PlayerData[2];
-        } // End of Gamedata ( MY constructor
+        } // End of GameData constructor
     }
 }
